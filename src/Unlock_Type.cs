@@ -1,0 +1,4 @@
+public enum Unlock_Type
+{
+    Unlock_Default,
+}
