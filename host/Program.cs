@@ -98,7 +98,7 @@ static class Host
     }
 
     static T Find<T>(string name, int index, Func<T, bool> usable) where T : Component
-        => UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.name == name && usable(c)).ElementAtOrDefault(index)
+        => UnityEngine.Object.FindObjectsOfType<T>().Where(c => (c.name == name || c.name == name + "(Clone)") && usable(c)).ElementAtOrDefault(index)
             ?? throw new ArgumentException("no active " + typeof(T).Name + " " + name + " " + index);
 
     /// <summary>

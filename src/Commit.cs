@@ -55,6 +55,7 @@ public class Commit : MonoBehaviour
             if (!Player.main.unlockImage.Contains("1003020002Fenice")) { Player.main.unlockImage.Add("1003020002Fenice"); }
             if (!Player.main.unlockImage.Contains("1005020005Town")) { Player.main.unlockImage.Add("1005020005Town"); }
             if (!Player.main.unlockImage.Contains("1007010003Elsa")) { Player.main.unlockImage.Add("1007010003Elsa"); }
+            UIManager.GetPanelScript<MainPanel>().ResotreBuySuccess(1);
             HasGetReward = true;
         }
     }

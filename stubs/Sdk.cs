@@ -104,7 +104,7 @@ public static class TJGsa
 
 public static class TJGA
 {
-    static void Print(string name, params object[] args) => Console.WriteLine("event: " + name + " " + string.Join(" ", args));
+    static void Print(string name, params object[] args) => Console.WriteLine(string.Join(" ", "event:", name, string.Join(" ", args)).TrimEnd());
     public static void Event(string id) => Print(id);
     public static void T06(string id) => Print("T06", id);
     public static void T08(string id) => Print("T08", id);
