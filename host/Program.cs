@@ -151,7 +151,7 @@ static class Host
     {
         if (!t.gameObject.activeInHierarchy) return;
         var text = t.GetComponent<Text>();
-        var line = indent + t.name + (text != null ? ": " + text.text : "");
+        var line = indent + t.name + (text != null ? ": " + text.text.Replace("\n", "\\n") : "");
         if (t.GetComponent<Button>() is Button b) line += b.interactable ? " [button]" : " [button, off]";
         if (t.GetComponent<Toggle>() is Toggle toggle) line += toggle.isOn ? " [on]" : " [off]";
         if (t.GetComponent<Dropdown>() is Dropdown dropdown) line += " [" + dropdown.options.ElementAtOrDefault(dropdown.value) + "]";
