@@ -65,9 +65,9 @@ static class Host
                 Touch(Enumerable.Range(0, 11).Select(i => new[] { centre + to * (i / 10f) }).ToArray(), false, null, null);
                 break;
             case "pinch":
-                float d = Number(words, 1);
+                float d = Number(words, 1), start = 50 + Math.Max(0, -d) / 2;
                 Touch(new[] { new[] { centre } }.Concat(Enumerable.Range(0, 11).Select(i =>
-                    new[] { centre - new Vector2(50 + d / 2 * i / 10f, 0), centre + new Vector2(50 + d / 2 * i / 10f, 0) })).ToArray(), false, null, null);
+                    new[] { centre - new Vector2(start + d / 2 * i / 10f, 0), centre + new Vector2(start + d / 2 * i / 10f, 0) })).ToArray(), false, null, null);
                 break;
             case "hold":
                 Touch(Enumerable.Repeat(new[] { centre }, Math.Max(1, (int)Math.Round(Number(words, 1) / EngineLoop.FrameTime))).ToArray(), false, null, null);
