@@ -81,7 +81,8 @@ static class Host
                 break;
             case "shot":
                 var target = GameObject.Find(words[1]);
-                var texture = (target.GetComponent<Image>()?.sprite ?? target.GetComponent<SpriteRenderer>()?.sprite).texture;
+                var texture = (target?.GetComponent<Image>()?.sprite ?? target?.GetComponent<SpriteRenderer>()?.sprite)?.texture
+                    ?? throw new ArgumentException("no active image or sprite " + words[1]);
                 File.WriteAllBytes(words[2], texture.EncodeToPNG());
                 Console.WriteLine("host: wrote " + words[2]);
                 break;
