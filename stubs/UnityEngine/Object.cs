@@ -243,8 +243,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines() => EngineLoop.coroutines.RemoveAll(r => r.owner == this);
-
         public static void print(object message) => Debug.Log(message);
     }
 

@@ -197,8 +197,8 @@ namespace UnityEngine
     {
         [SerializeField] Color m_StartColor = Color.white;
         public Color startColor { get => m_StartColor; set => m_StartColor = value; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        /// <summary>Shows nothing: the renderer is not rebuilt.</summary>
+        public void Play() { }
     }
 
     public class Camera : Behaviour
@@ -218,13 +218,6 @@ namespace UnityEngine
             var d = p - transform.position;
             float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
             return new Vector3((d.x / halfWidth + 1) / 2 * Screen.width, (d.y / halfHeight + 1) / 2 * Screen.height, d.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
-            var p = transform.position;
-            return new Vector3(p.x + (s.x / Screen.width * 2 - 1) * halfWidth, p.y + (s.y / Screen.height * 2 - 1) * halfHeight, p.z + s.z);
         }
     }
 
