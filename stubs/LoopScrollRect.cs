@@ -43,12 +43,7 @@ namespace UnityEngine.UI
 
         public void ClearCells()
         {
-            foreach (var cell in cells)
-            {
-                cell.gameObject.SetActive(false);
-                Destroy(cell.gameObject);
-            }
-            cells.Clear();
+            while (cells.Count > 0) Remove(0);
             itemTypeStart = itemTypeEnd = 0;
             contentOffset = 0;
         }

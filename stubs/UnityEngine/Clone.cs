@@ -28,6 +28,14 @@ namespace UnityEngine
         internal static Type ElementType(Type t)
             => t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
+        /// <summary>An array, or a List, of the element type holding the items.</summary>
+        internal static object Collection(Type type, Type element, object[] items)
+        {
+            var array = Array.CreateInstance(element, items.Length);
+            Array.Copy(items, array, items.Length);
+            return type.IsArray ? array : Activator.CreateInstance(type, array);
+        }
+
         static bool Serializable(Type t)
         {
             var element = ElementType(t);
@@ -103,16 +111,7 @@ namespace UnityEngine
             var element = ElementType(type);
             if (element != null)
             {
-                var items = ((IEnumerable)value).Cast<object>().Select(v => CopyValue(v, element, map)).ToArray();
-                if (type.IsArray)
-                {
-                    var array = Array.CreateInstance(element, items.Length);
-                    Array.Copy(items, array, items.Length);
-                    return array;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var item in items) list.Add(item);
-                return list;
+                return Collection(type, element, ((IEnumerable)value).Cast<object>().Select(v => CopyValue(v, element, map)).ToArray());
             }
             var made = Activator.CreateInstance(value.GetType(), true);
             CopyFields(value, made, map);

@@ -67,8 +67,7 @@ namespace UnityEngine
                         g.transform.Detach();
                         g.MarkDestroyed();
                     }
-                    else if (obj is Component c) c.MarkDestroyed();
-                    else obj.destroyed = true;
+                    else obj.MarkDestroyed();
                 }
             }
         }

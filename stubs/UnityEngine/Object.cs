@@ -48,6 +48,12 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Component
             => EngineLoop.Roots().SelectMany(r => r.GetComponentsInChildren<T>(false)).ToArray();
 
+        internal void MarkDestroyed()
+        {
+            destroyed = true;
+            OnDestroyed();
+        }
+
         internal virtual void OnDestroyed() { }
     }
 
@@ -162,12 +168,6 @@ namespace UnityEngine
             foreach (var child in transform.children.ToArray()) child.gameObject.MarkDestroyed();
             foreach (var c in components.ToArray()) c.MarkDestroyed();
         }
-
-        internal void MarkDestroyed()
-        {
-            destroyed = true;
-            OnDestroyed();
-        }
     }
 
     public class Component : Object
@@ -179,12 +179,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
-
-        internal void MarkDestroyed()
-        {
-            destroyed = true;
-            OnDestroyed();
-        }
     }
 
     public class Behaviour : Component

@@ -134,10 +134,7 @@ namespace UnityEngine
             var element = Clone.ElementType(t);
             if (element != null)
             {
-                var items = Enumerable.Range(0, v.Count).Select(i => Convert(v[i], element, root)).ToArray();
-                var array = Array.CreateInstance(element, items.Length);
-                Array.Copy(items, array, items.Length);
-                return t.IsArray ? array : Activator.CreateInstance(t, array);
+                return Clone.Collection(t, element, Enumerable.Range(0, v.Count).Select(i => Convert(v[i], element, root)).ToArray());
             }
             var made = Activator.CreateInstance(t, true);
             if (t.IsValueType)
