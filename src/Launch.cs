@@ -12,6 +12,7 @@ public class Launch : MonoBehaviour
         GameObject uiRoot = new GameObject("UIRoot");
         (uiRoot.transform as RectTransform).sizeDelta = new Vector2(Screen.width, Screen.height);
         UIManager.uiCamera = uiRoot.AddComponent<Camera>();
+        UIManager.uiCamera.cullingMask = 1 << 5; // the UI layer only
         GameObject gameRoot = Instantiate(Resources.Load("Prefabs/GameRoot") as GameObject);
         gameRoot.name = "GameRoot";
         gameRoot.GetComponent<SoundControl>().Init();

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -27,6 +28,38 @@ public class PaintRuleTests
         Paint(9, 11, -1);
         Assert.Equal(6, counts[0]);
         Assert.Equal(10, GameControl.Instance.GetTotleUncorrectColor());
+    }
+
+    static void Press(string button, int n = 0)
+    {
+        Object.FindObjectsOfType<Button>().Where(b => b.name == button).ElementAt(n).onClick.Invoke();
+        Wait(0.2f);
+    }
+
+    [Fact]
+    public void ChosenColourGreysItsUnpaintedTilesAndWaitsForTilesOutOfView()
+    {
+        Open("1004010002Tree");
+        Paint(10, 9, 1);
+        Press("ColorBtn", 0);
+        Press("ColorBtn", 1);
+        Assert.Equal(ColorUnit.imageGray, Tile(9, 9).ColorImage.color);
+        Assert.Equal(GameControl.Instance.colorlist[1], Tile(10, 9).ColorImage.color);
+        Assert.Equal(Color.white, Tile(9, 11).ColorImage.color);
+
+        var cam = CameraMove.Instance.cam;
+        cam.orthographicSize = CameraMove.Instance.minSize;
+        cam.transform.position = new Vector3(0.15f, 0.15f, 10);
+        Wait(0.02f);
+        Press("ColorBtn", 0);
+        Assert.Equal(Color.white, Tile(9, 11).ColorImage.color);
+        cam.transform.position = new Vector3(0, 0, 10);
+        Wait(0.02f);
+        Assert.Equal(ColorUnit.imageGray, Tile(9, 11).ColorImage.color);
+        Assert.Equal(Color.white, Tile(9, 9).ColorImage.color);
+
+        Press("EraserBtn");
+        Assert.Equal(Color.white, Tile(9, 11).ColorImage.color);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop: the host steps it one frame of 0.02 s at a time
-// (FixedUpdate, Update, coroutines, end of frame, then the Destroy calls of the frame), and
-// messages are found by name at any access level, base classes included.
+// (FixedUpdate, Update, coroutines, rendering's visibility messages, end of frame, then the
+// Destroy calls of the frame), and messages are found by name at any access level, base classes
+// included.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly HashSet<Renderer> visible = new HashSet<Renderer>();
 
         internal static GameObject[] Roots() => roots.Where(r => r.activeInHierarchy).ToArray();
 
@@ -37,8 +39,27 @@ namespace UnityEngine
                     Messages.Send(b, phase);
                 }
             RunCoroutines(false);
+            Render();
             RunCoroutines(true);
             EndOfFrame();
+        }
+
+        /// <summary>
+        /// Where the engine renders: a renderer seen by a camera that draws the world is visible,
+        /// and its object is told when that changes, as it is when the renderer is disabled,
+        /// deactivated or destroyed.
+        /// </summary>
+        static void Render()
+        {
+            var cameras = Object.FindObjectsOfType<Camera>().Where(c => c.Live && c.DrawsWorld).ToArray();
+            var seen = Object.FindObjectsOfType<Renderer>().Where(r => r && r.enabled && cameras.Any(c => c.Sees(r.bounds))).ToList();
+            foreach (var r in visible.Except(seen).ToArray())
+            {
+                visible.Remove(r);
+                r.gameObject.SendMessage("OnBecameInvisible");
+            }
+            foreach (var r in seen)
+                if (visible.Add(r)) r.gameObject.SendMessage("OnBecameVisible");
         }
 
         static void RunCoroutines(bool atEndOfFrame)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's rendering types. Textures keep real pixels and encode real
-// PNGs; Camera.Render draws nothing (the renderer is not rebuilt) and AudioSource plays for the
-// clip's length by the frame clock, with no sound device.
+// PNGs; Camera.Render draws nothing (the renderer is not rebuilt), though cameras still tell which
+// renderers they see, and AudioSource plays for the clip's length by the frame clock, with no
+// sound device.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -173,6 +174,21 @@ namespace UnityEngine
         [SerializeField] Material m_Material;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public Material material { get => m_Material; set => m_Material = value; }
+
+        /// <summary>
+        /// The sprite at 100 pixels a unit from its bottom-left corner, the pivot every Sprite.Create
+        /// here gives; a point for a renderer with no sprite.
+        /// </summary>
+        internal Bounds bounds
+        {
+            get
+            {
+                var rect = (this as SpriteRenderer)?.sprite?.rect ?? default;
+                var scale = transform.lossyScale;
+                var size = new Vector3(rect.width / 100 * scale.x, rect.height / 100 * scale.y, 0);
+                return new Bounds(transform.position + size / 2, size);
+            }
+        }
     }
 
     public class SpriteRenderer : Renderer
@@ -211,6 +227,17 @@ namespace UnityEngine
 
         /// <summary>Draws nothing: the renderer is not rebuilt.</summary>
         public void Render() { }
+
+        /// <summary>Renderers stand on the world's layers; layer 5 is the UI's.</summary>
+        internal bool DrawsWorld => (cullingMask & ~(1 << 5)) != 0;
+
+        /// <summary>Whether the view, position ± orthographicSize × aspect by ± orthographicSize, overlaps the bounds.</summary>
+        internal bool Sees(Bounds b)
+        {
+            var p = transform.position;
+            float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
+            return b.max.x >= p.x - halfWidth && b.min.x <= p.x + halfWidth && b.max.y >= p.y - halfHeight && b.min.y <= p.y + halfHeight;
+        }
 
         /// <summary>For an orthographic camera looking along z.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
