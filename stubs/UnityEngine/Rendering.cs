@@ -235,16 +235,19 @@ namespace UnityEngine
         internal bool Sees(Bounds b)
         {
             var p = transform.position;
-            float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
-            return b.max.x >= p.x - halfWidth && b.min.x <= p.x + halfWidth && b.max.y >= p.y - halfHeight && b.min.y <= p.y + halfHeight;
+            var half = HalfView;
+            return b.max.x >= p.x - half.x && b.min.x <= p.x + half.x && b.max.y >= p.y - half.y && b.min.y <= p.y + half.y;
         }
+
+        /// <summary>Half the orthographic view: orthographicSize × aspect by orthographicSize.</summary>
+        Vector2 HalfView => new Vector2(orthographicSize * Screen.width / Screen.height, orthographicSize);
 
         /// <summary>For an orthographic camera looking along z.</summary>
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             var d = p - transform.position;
-            float halfHeight = orthographicSize, halfWidth = orthographicSize * Screen.width / Screen.height;
-            return new Vector3((d.x / halfWidth + 1) / 2 * Screen.width, (d.y / halfHeight + 1) / 2 * Screen.height, d.z);
+            var half = HalfView;
+            return new Vector3((d.x / half.x + 1) / 2 * Screen.width, (d.y / half.y + 1) / 2 * Screen.height, d.z);
         }
     }
 
