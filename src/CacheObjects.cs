@@ -70,6 +70,8 @@ public class CacheObjects
                 var poolItem = PoolManagerUtils.PopPrefab(poolName);
                 if (poolItem != null)
                 {
+                    poolItem.transform.position = postion;
+                    poolItem.transform.rotation = rotation;
                     poolItem.transform.localScale = oriScale;
                     return poolItem;
                 }

@@ -418,9 +418,9 @@ public class GameControl : MonoBehaviour
     public void SavePaintData()
     {
         PaintData info = new PaintData();
-        for (int b = 0; b < data.width; b++)
+        for (int b = 0; b < data.height; b++)
         {
-            for (int a = 0; a < data.height; a++)
+            for (int a = 0; a < data.width; a++)
             {
                 if (a == 0 && b == 0)
                 {
@@ -446,9 +446,9 @@ public class GameControl : MonoBehaviour
         if (saveinfo == null)
         {
             paintHistory = string.Empty;
-            for (int i = 0; i < Mathf.Sqrt(correctData.Length); i++)
+            for (int i = 0; i < data.height; i++)
             {
-                for (int j = 0; j < Mathf.Sqrt(correctData.Length); j++)
+                for (int j = 0; j < data.width; j++)
                 {
                     paintedData[j, i] = -2;
                 }

@@ -686,6 +686,7 @@ public class GamePanel : PanelLogic
     public void Replay()
     {
         // The replay draws into a copy, so texRender stays as it was for later replays.
+        Destroy(_texRender);
         _texRender = Instantiate(texRender);
         _texRender.filterMode = FilterMode.Point;
         _texRender.Apply();
@@ -725,6 +726,7 @@ public class GamePanel : PanelLogic
         topLogo.SetActive(false);
         TJGA.Event("finish_game");
         StartRec();
+        Destroy(_texRender);
         _texRender = Instantiate(texRender);
         _texRender.filterMode = FilterMode.Point;
         _texRender.Apply();
@@ -861,8 +863,9 @@ public class GamePanel : PanelLogic
         RenderTexture.active = null;
         Destroy(mRender);
         byte[] bytes = mTexture.EncodeToPNG();
+        Destroy(mTexture);
         string Path_save = string.Empty;
-        // The file is written only on Android. On iPhone the path is built but nothing is written.
+        // The file is written on Android, and on iPhone to the app's Documents folder.
         if (Application.platform == RuntimePlatform.Android)
         {
             string SAVE_FOLDER_NAME = UtilTools.StringBuilder("/mnt/sdcard/DCIM");
@@ -888,6 +891,7 @@ public class GamePanel : PanelLogic
             path = path.Substring(0, path.LastIndexOf('/')) + "/Documents/";
             Path_save = path;
             Path_save = Path_save + mFileName;
+            System.IO.File.WriteAllBytes(Path_save, bytes);
         }
         Debug.Log(BitConverter.ToString(bytes));
         if (callback != null)

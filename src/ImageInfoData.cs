@@ -63,10 +63,10 @@ public class ImageInfoData : TemplateDict<string, ImageInfo>
         {
             list3.Add(j);
         }
-        int num2 = Mathf.Min(5, this.subTypeInfos.Count);
+        int num2 = Mathf.Min(5, list.Count);
         for (int k = 0; k < num2; k++)
         {
-            int index = UnityEngine.Random.Range(0, list2.Count);
+            int index = list2[UnityEngine.Random.Range(0, list2.Count)];
             list2.Remove(index);
             ImageInfo item = list[index];
             list3.Remove(list4.IndexOf(item));
@@ -75,11 +75,11 @@ public class ImageInfoData : TemplateDict<string, ImageInfo>
             num++;
         }
         // Caps the list head at eight. For example, after five SubType picks with ten Type
-        // entries, min(8 - 5, 10 - 5) = 3 more are moved.
-        int num3 = Mathf.Min(8 - num, list3.Count - num);
+        // entries, min(8 - 5, 10 - 5) = 3 more are moved; list3 no longer holds the picks.
+        int num3 = Mathf.Min(8 - num, list3.Count);
         for (int l = 0; l < num3; l++)
         {
-            int index2 = UnityEngine.Random.Range(0, list3.Count);
+            int index2 = list3[UnityEngine.Random.Range(0, list3.Count)];
             list3.Remove(index2);
             ImageInfo item2 = list4[index2];
             this.infos.Remove(item2);

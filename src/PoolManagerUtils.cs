@@ -13,7 +13,8 @@ public class PoolManagerUtils
 
     #region DataMember
     /// <summary>
-    /// Created on first use of this class; it parents the dynamic unit pool's group.
+    /// Created on first use of this class and kept across scene loads by Init; it parents the
+    /// dynamic unit pool's group.
     /// </summary>
     private static GameObject ObjPool = new GameObject("DynamicUnitPool");
     /// <summary>
@@ -130,6 +131,7 @@ public class PoolManagerUtils
     {
         poolmanager = new GameObject("PoolManager");
         GameObject.DontDestroyOnLoad(poolmanager);
+        GameObject.DontDestroyOnLoad(ObjPool);
 
         // Dictionary.Add throws on a repeated key, so Init must run only once.
         RegisterPoolLimitAmount();

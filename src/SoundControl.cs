@@ -37,7 +37,7 @@ public class SoundControl : MonoBehaviour
 	/// <summary>
 	/// Any current music is stopped first, so only one looping source is held in BG.
 	/// </summary>
-	public void PlaySoundBG(string s, float _pitch = 0.0f)
+	public void PlaySoundBG(string s, float _pitch = 1f)
 	{
         if (Player.main.SoundOpen == 1)
         {
@@ -58,7 +58,7 @@ public class SoundControl : MonoBehaviour
     /// <summary>
     /// Changes only the current music; it is ignored while sound is off or no music exists.
     /// </summary>
-    public void SetBGPitch(float _pitch = 0.0f)
+    public void SetBGPitch(float _pitch = 1f)
     {
         if (Player.main.SoundOpen == 1)
         {

@@ -52,7 +52,7 @@ public class TemplateData : ScriptableObject
 /// Holds rows in data plus a key lookup built from them. T must implement ITemplate&lt;K&gt; with
 /// this same K, or the casts in InitInternal and InitTemplates throw.
 /// </summary>
-public class TemplateDict<K, T> : TemplateData
+public class TemplateDict<K, T> : TemplateData where T : class
 {
 
     /// <summary>
@@ -234,7 +234,7 @@ public class TemplateDict<K, T> : TemplateData
     /// <summary>
     /// Returns the internal array itself, so writes to it change data.
     /// </summary>
-    public T[] GetAll()
+    public override T[] GetAll()
     {
         return this.data;
     }

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +30,28 @@ public class PaintRuleTests
         Paint(9, 11, -1);
         Assert.Equal(6, counts[0]);
         Assert.Equal(10, GameControl.Instance.GetTotleUncorrectColor());
+    }
+
+    [Fact]
+    public void ProgressOfATallPictureSavesAndLoadsBack()
+    {
+        Open("1004010002Tree");
+        var control = GameControl.Instance;
+        var painted = typeof(GameControl).GetField("paintedData", BindingFlags.NonPublic | BindingFlags.Instance);
+        var load = typeof(GameControl).GetMethod("initpaintedData", BindingFlags.NonPublic | BindingFlags.Instance);
+        var square = (control.data, painted.GetValue(control));
+        control.data = new TextureData { width = 2, height = 3 };
+        var tall = new int[,] { { 0, 1, 2 }, { 3, 4, 5 } };
+        painted.SetValue(control, tall.Clone());
+        control.SavePaintData();
+        painted.SetValue(control, new int[2, 3]);
+        load.Invoke(control, null);
+        Assert.Equal(tall, (int[,])painted.GetValue(control));
+        File.Delete("1004010002Tree");
+        load.Invoke(control, null);
+        Assert.All(((int[,])painted.GetValue(control)).Cast<int>(), v => Assert.Equal(-2, v));
+        (control.data, _) = square;
+        painted.SetValue(control, square.Item2);
     }
 
     static void Press(string button, int n = 0)

@@ -43,6 +43,9 @@ public class PartsTests
         var added = sound.GetComponentsInChildren<AudioSource>(true).Skip(before).ToArray();
         Assert.Equal(new[] { 1.5f, 2f }, added.Select(a => a.pitch));
         Assert.True(added[1].loop);
+        sound.PlaySoundBG("Blank1");
+        Wait(0);
+        Assert.Equal(1f, sound.GetComponentsInChildren<AudioSource>(true).Last().pitch);
         Wait(0.3f);
         sound.StopBG();
         Wait(0);

@@ -41,6 +41,8 @@ public class PoolTests
         Assert.False(unit.activeSelf);
         Assert.Same(unit, CacheObjects.InstantiateWithPool(prefab));
         PoolManagerUtils.ClearDynamicUnitPool();
+        var named = (GameObject)CacheObjects.InstantiateWithPool("NamedCell", prefab, new Vector3(3, 4, 0), Quaternion.identity);
+        Assert.Equal(new Vector3(3, 4, 0), named.transform.position);
         UnityEngine.Object.Destroy(prefab);
         Wait(0);
     }

@@ -36,12 +36,41 @@ public class TableTests
         data.Visit(i => visited.Add(i.Name));
         Assert.Equal(3, visited.Count);
         Assert.Equal(4, data.GetAll().Length);
+        Assert.Equal(4, ((TemplateData)data).GetAll().Length);
         Assert.Equal(3, data.subTypeInfos["10"]["1"].Count);
         Assert.Single(data.typeInfos["20"]);
 
         data.Sort(data.GetTemplate("B1"));
         Assert.Equal("B1", data.infos[0].Name);
         Assert.Equal(4, data.infos.Count);
+    }
+
+    [Fact]
+    public void SortPutsTheSubTypeGroupThenItsTypeAtTheFront()
+    {
+        var rows = new MyList<ImageInfo>();
+        for (int i = 0; i < 3; i++) rows.Add(new ImageInfo { Name = "B" + i, Type = "2", SubType = "b" });
+        for (int i = 0; i < 5; i++) rows.Add(new ImageInfo { Name = "T" + i, Type = "1", SubType = "t" });
+        for (int i = 0; i < 5; i++) rows.Add(new ImageInfo { Name = "S" + i, Type = "1", SubType = "s" });
+        var data = ScriptableObject.CreateInstance<ImageInfoData>();
+        data.BuildString(PluginXmlUtil.Serializer(typeof(MyList<ImageInfo>), rows));
+        data.Init();
+        data.Sort(data.GetTemplate("S2"));
+        Assert.Equal("S2", data.infos[0].Name);
+        Assert.Equal(new[] { "S0", "S1", "S2", "S3", "S4" }, data.infos.Take(5).Select(i => i.Name).OrderBy(n => n));
+        Assert.All(data.infos.Skip(5).Take(3), i => Assert.Equal("T", i.Name.Substring(0, 1)));
+    }
+
+    [Fact]
+    public void ATableThatFailsToLoadStillCompletesTheBatch()
+    {
+        var loader = new GameObject("Loader").AddComponent<MiteTo.Dralatra.Templates.TemplateLoader>();
+        bool done = false;
+        loader.AddData("../Sounds/Blank0");
+        loader.StartLoadResourceScriptObjects(() => done = true);
+        Game.Wait(0.1f);
+        Assert.True(done);
+        UnityEngine.Object.Destroy(loader.gameObject);
     }
 
     [Fact]

@@ -60,8 +60,9 @@ namespace MiteTo.Dralatra.Templates
                 Debug.Log("--------------------加载路径--------------------------" + strPath);
                 Debug.Log("--------------------tableNeedtoLoad-----------" + tableNeedtoLoad[i]);
                 Debug.Log("--------------------tableNeedtoLoad的数量----" + tableNeedtoLoad.Count);
-                // If a table fails to cast or initialise, the catch only logs it. Its flag stays
-                // false, so completion never fires for this batch.
+                // A table that fails to cast or initialise is logged and still counted as done, so
+                // completion fires for this batch. Once every table is counted, an error can only
+                // come from the completion callback itself, and nothing is left to count.
                 ResourceManager.LoadRes(strPath, (args) =>
                 {
                     try
@@ -88,6 +89,11 @@ namespace MiteTo.Dralatra.Templates
                     catch (Exception e)
                     {
                         LogSystem.LogErrorFormat("Init template error! path:{0}, exception is : \n {1} ", strPath, e.ToString());
+                        if (index < loadStatus.Length)
+                        {
+                            loadStatus[index] = true;
+                            OnStringFileLoaded(index++, loadStatus);
+                        }
                     }
                 });
 
