@@ -48,43 +48,41 @@ public class ImageInfoData : TemplateDict<string, ImageInfo>
     /// </summary>
     public void Sort(ImageInfo info)
     {
-        int num = 0;
-        List<ImageInfo> list = new List<ImageInfo>();
-        list = this.subTypeInfos[info.Type][info.SubType];
-        List<int> list2 = new List<int>();
-        for (int i = 0; i < list.Count; i++)
+        int picked = 0;
+        List<ImageInfo> subTypeList = this.subTypeInfos[info.Type][info.SubType];
+        List<int> subTypeIndices = new List<int>();
+        for (int i = 0; i < subTypeList.Count; i++)
         {
-            list2.Add(i);
+            subTypeIndices.Add(i);
         }
-        List<int> list3 = new List<int>();
-        List<ImageInfo> list4 = new List<ImageInfo>();
-        list4 = this.typeInfos[info.Type];
-        for (int j = 0; j < list4.Count; j++)
+        List<int> typeIndices = new List<int>();
+        List<ImageInfo> typeList = this.typeInfos[info.Type];
+        for (int j = 0; j < typeList.Count; j++)
         {
-            list3.Add(j);
+            typeIndices.Add(j);
         }
-        int num2 = Mathf.Min(5, list.Count);
-        for (int k = 0; k < num2; k++)
+        int subTypeCount = Mathf.Min(5, subTypeList.Count);
+        for (int k = 0; k < subTypeCount; k++)
         {
-            int index = list2[UnityEngine.Random.Range(0, list2.Count)];
-            list2.Remove(index);
-            ImageInfo item = list[index];
-            list3.Remove(list4.IndexOf(item));
+            int index = subTypeIndices[UnityEngine.Random.Range(0, subTypeIndices.Count)];
+            subTypeIndices.Remove(index);
+            ImageInfo item = subTypeList[index];
+            typeIndices.Remove(typeList.IndexOf(item));
             infos.Remove(item);
             infos.Insert(0, item);
-            num++;
+            picked++;
         }
         // Caps the list head at eight. For example, after five SubType picks with ten Type
-        // entries, min(8 - 5, 10 - 5) = 3 more are moved; list3 no longer holds the picks.
-        int num3 = Mathf.Min(8 - num, list3.Count);
-        for (int l = 0; l < num3; l++)
+        // entries, min(8 - 5, 10 - 5) = 3 more are moved; typeIndices no longer holds the picks.
+        int typeCount = Mathf.Min(8 - picked, typeIndices.Count);
+        for (int l = 0; l < typeCount; l++)
         {
-            int index2 = list3[UnityEngine.Random.Range(0, list3.Count)];
-            list3.Remove(index2);
-            ImageInfo item2 = list4[index2];
-            this.infos.Remove(item2);
-            // Inserted at index num, so these land behind the SubType picks at the front.
-            this.infos.Insert(num, item2);
+            int typeIndex = typeIndices[UnityEngine.Random.Range(0, typeIndices.Count)];
+            typeIndices.Remove(typeIndex);
+            ImageInfo typeItem = typeList[typeIndex];
+            this.infos.Remove(typeItem);
+            // Inserted at index picked, so these land behind the SubType picks at the front.
+            this.infos.Insert(picked, typeItem);
         }
         // Done last so the requested picture always ends at index 0.
         infos.Remove(info);
