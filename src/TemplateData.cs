@@ -92,11 +92,11 @@ public class TemplateDict<K, T> : TemplateData where T : class
         List<T> list = new List<T>();
         if (text.Contains("="))
         {
-            string[] array = text.Split(new string[]
+            string[] lines = text.Split(new string[]
             {
                 "\r\n"
             }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
                 // T needs a public parameterless constructor and public writable string Key and
                 // Value properties; otherwise SetValue is called on a null PropertyInfo and
@@ -105,17 +105,17 @@ public class TemplateDict<K, T> : TemplateData where T : class
                 Type type = t.GetType();
                 // Splits at the first "=" only, so "a=b=c" gives Key "a" and Value "b=c". Because
                 // empty parts are dropped, "k=" and "=v" yield one part and are skipped.
-                string[] array2 = array[i].Split(new string[]
+                string[] pair = lines[i].Split(new string[]
                 {
                     "="
                 }, 2, StringSplitOptions.RemoveEmptyEntries);
-                if (array2.Length == 2)
+                if (pair.Length == 2)
                 {
-                    PropertyInfo property = type.GetProperty("Key");
-                    property.SetValue(t, array2[0], null);
-                    PropertyInfo property2 = type.GetProperty("Value");
+                    PropertyInfo keyProperty = type.GetProperty("Key");
+                    keyProperty.SetValue(t, pair[0], null);
+                    PropertyInfo valueProperty = type.GetProperty("Value");
                     // A literal "[n]" in the value becomes a newline, so "a[n]b" spans two lines.
-                    property2.SetValue(t, array2[1].Replace("[n]", "\n"), null);
+                    valueProperty.SetValue(t, pair[1].Replace("[n]", "\n"), null);
                     list.Add(t);
                 }
 
@@ -123,18 +123,18 @@ public class TemplateDict<K, T> : TemplateData where T : class
         }
         else
         {
-            string[] array3 = text.Split(new string[]
+            string[] lines = text.Split(new string[]
             {
                 "\r\n"
             }, StringSplitOptions.RemoveEmptyEntries);
-            for (int k = 0; k < array3.Length; k++)
+            for (int k = 0; k < lines.Length; k++)
             {
                 T t = Activator.CreateInstance<T>();
-                Type type2 = t.GetType();
-                PropertyInfo property3 = type2.GetProperty("Key");
-                property3.SetValue(t, array3[k], null);
-                PropertyInfo property4 = type2.GetProperty("Value");
-                property4.SetValue(t, array3[k], null);
+                Type type = t.GetType();
+                PropertyInfo keyProperty = type.GetProperty("Key");
+                keyProperty.SetValue(t, lines[k], null);
+                PropertyInfo valueProperty = type.GetProperty("Value");
+                valueProperty.SetValue(t, lines[k], null);
                 list.Add(t);
             }
         }
@@ -160,16 +160,11 @@ public class TemplateDict<K, T> : TemplateData where T : class
 
     public override bool isEmpty()
     {
-        bool result;
         if (this.data != null)
         {
-            result = (this.data.Length == 0);
+            return this.data.Length == 0;
         }
-        else
-        {
-            result = true;
-        }
-        return result;
+        return true;
     }
 
     /// <summary>
@@ -179,14 +174,14 @@ public class TemplateDict<K, T> : TemplateData where T : class
     protected bool InitInternal()
     {
         this.InstanceDic.dataMap.Clear();
-        int num = 0;
+        int row = 0;
         foreach (T t in this.InstanceDic.data)
         {
-            num++;
-            K key = ((ITemplate<K>)(object)t).GetKey();
+            row++;
+            K key = ((ITemplate<K>)t).GetKey();
             if (this.InstanceDic.dataMap.ContainsKey(key))
             {
-                LogSystem.LogWarning(string.Format("Dumplicated key {0} at {1} template, row {2}，<color=#FF00000>请相关策划注意！！！</color>", key, typeof(T).Name, num));
+                LogSystem.LogWarning(string.Format("Dumplicated key {0} at {1} template, row {2}，<color=#FF00000>请相关策划注意！！！</color>", key, typeof(T).Name, row));
             }
             else
             {
@@ -205,7 +200,7 @@ public class TemplateDict<K, T> : TemplateData where T : class
     {
         foreach (T t in this.data)
         {
-            ((ITemplate<K>)(object)t).Init();
+            ((ITemplate<K>)t).Init();
         }
     }
 
