@@ -1116,7 +1116,7 @@ public class GameControl : MonoBehaviour
 
     public string GetInputInfo()
     {
-        return MiniJSON2.Json.Serialize(inputInfo);
+        return LitJson.JsonMapper.ToJson(inputInfo);
     }
 
     private Dictionary<int, int> inputInfo = new Dictionary<int, int>();

@@ -142,12 +142,3 @@ public static class RateApp
 {
     public static void RateGame() => Console.WriteLine("app: rate game");
 }
-
-namespace MiniJSON2
-{
-    /// <summary>Stand-in for MiniJSON: hands on to LitJson.</summary>
-    public static class Json
-    {
-        public static string Serialize(object obj) => LitJson.JsonMapper.ToJson(obj);
-    }
-}
