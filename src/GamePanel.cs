@@ -114,7 +114,7 @@ public class GamePanel : PanelLogic
 
         //设置用掉的橡皮擦次数
         MainMenu = gameObject.FindChild<Button>("MainMenu");
-        Extensions.FindChild<ChangeEaserTip>(gameObject, "EraserTip").ChangeEaserTipSprite(MaxUseEaserCount);
+        gameObject.FindChild<ChangeEaserTip>("EraserTip").ChangeEaserTipSprite(MaxUseEaserCount);
         if (!TJCfg.adOpen)
         {
             gameObject.FindChild("EraserTipGund").SetActive(false);
@@ -231,7 +231,7 @@ public class GamePanel : PanelLogic
 
                     if (HasUseEaserCount <= MaxUseEaserCount)
                     {
-                        Extensions.FindChild<ChangeEaserTip>(gameObject, "EraserTip").ChangeEaserTipSprite(EraserBtnIamgeIndex);
+                        gameObject.FindChild<ChangeEaserTip>("EraserTip").ChangeEaserTipSprite(EraserBtnIamgeIndex);
 
                         Debug.Log("点击了擦除");
                         TJSDK.Instance.ShowToast("已经用了" + HasUseEaserCount + "次擦除机会," + MaxUseEaserCount + "次使用后观看广告可以继续获得擦除机会");
@@ -273,7 +273,7 @@ public class GamePanel : PanelLogic
                                  ImageIndex = 0;
                              }
 
-                             Extensions.FindChild<ChangeEaserTip>(gameObject, "EraserTip").ChangeEaserTipSprite(ImageIndex);
+                             gameObject.FindChild<ChangeEaserTip>("EraserTip").ChangeEaserTipSprite(ImageIndex);
                              GameControl.Instance.selectedColor = Color.white;
                              GameControl.Instance.selecteChanged++;
                              GameControl.Instance.selectedColorIndex = -1;
@@ -450,10 +450,10 @@ public class GamePanel : PanelLogic
             int index = i;
             GameObject tempGo = Instantiate(colorRoot, colorRootContent.transform, false);
             Color tempColor = GameControl.Instance.colorlist[i];
-            Extensions.FindChild<Image>(tempGo, "ColorBtn").color = GameControl.Instance.colorlist[i];
+            tempGo.FindChild<Image>("ColorBtn").color = GameControl.Instance.colorlist[i];
             tempGo.gameObject.SetActive(true);
 
-            Text temp = Extensions.FindChild<Text>(tempGo, "ColorNum");
+            Text temp = tempGo.FindChild<Text>("ColorNum");
             temp.text = (index + 1).ToString();
             float h = 0;
             float s = 0;
@@ -471,7 +471,7 @@ public class GamePanel : PanelLogic
                 temp.color = Color.black;
             }
 
-            Button tempBtn = Extensions.FindChild<Button>(tempGo, "ColorBtn");
+            Button tempBtn = tempGo.FindChild<Button>("ColorBtn");
             btns.Add(index, tempBtn);
             BindButton(tempBtn, () =>
             {

@@ -20,7 +20,7 @@ public class UIBase : MonoBehaviour
 
     protected void BindButton(string childName, Action action, ButtonAniType ani = ButtonAniType.scale)
     {
-        BindButton(Extensions.FindChild<Button>(gameObject, childName), action, ani);
+        BindButton(gameObject.FindChild<Button>(childName), action, ani);
     }
 
     protected void BindButton(Button btn, Action action, ButtonAniType ani = ButtonAniType.scale)
