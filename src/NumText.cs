@@ -31,15 +31,15 @@ public class NumText : Text
                     m_Text = value;
                 }else if (num >= 1000 && num < 1000000)
                 {
-                    m_Text = UtilTools.StringBuilder(((float)num / 1000f).ToString("0.00"), "K");
+                    m_Text = UtilTools.StringBuilder((num / 1000f).ToString("0.00"), "K");
                 }
                 else if(num >= 1000000 && num < 1000000000)
                 {
-                    m_Text = UtilTools.StringBuilder(((float)num / 1000000f).ToString("0.00"), "M");
+                    m_Text = UtilTools.StringBuilder((num / 1000000f).ToString("0.00"), "M");
                 }
                 else if (num >= 1000000000)
                 {
-                    m_Text = UtilTools.StringBuilder(((float)num / 1000000000f).ToString("0.00"), "B");
+                    m_Text = UtilTools.StringBuilder((num / 1000000000f).ToString("0.00"), "B");
                 }
                 SetVerticesDirty();
                 SetLayoutDirty();

@@ -101,7 +101,7 @@ public class SignTimeControler : MonoBehaviour
     {
         // Keys are "SetHasSignDay" plus the day index, for example "SetHasSignDay3", stored as 1.
         // A missing key reads as unclaimed.
-        PlayerPrefs.SetInt("SetHasSignDay" + day, (int)1);
+        PlayerPrefs.SetInt("SetHasSignDay" + day, 1);
     }
 
    
@@ -112,7 +112,7 @@ public class SignTimeControler : MonoBehaviour
     /// <returns></returns>
     public static bool GetHasSignDay(int day)
     {
-        return PlayerPrefs.GetInt("SetHasSignDay" + day, (int)0) == 1;
+        return PlayerPrefs.GetInt("SetHasSignDay" + day, 0) == 1;
     }
 
     private static string GetCurrentTime()
