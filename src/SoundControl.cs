@@ -21,7 +21,7 @@ public class SoundControl : MonoBehaviour
 		{
 			return;
 		}
-		string filePath = "Sounds/" + s;
+		string filePath = ResourceDefine.Sounds + s;
 		ResourceManager.LoadRes(filePath, delegate (object[] args)
         {
             AudioClip audioClip = args[0] as AudioClip;
@@ -44,7 +44,7 @@ public class SoundControl : MonoBehaviour
             return;
         }
         if (BG != null) StopBG();
-        string filePath = "Sounds/" + s;
+        string filePath = ResourceDefine.Sounds + s;
         ResourceManager.LoadRes(filePath, delegate (object[] args)
         {
             AudioClip audioClip = args[0] as AudioClip;

@@ -56,7 +56,7 @@ namespace MiteTo.Dralatra.Templates
 
             for (int i = 0; i < tableNeedtoLoad.Count; ++i)
             {
-                var strPath = UtilTools.StringBuilder("Tables/", tableNeedtoLoad[i]);
+                var strPath = UtilTools.StringBuilder(ResourceDefine.TablePath, tableNeedtoLoad[i]);
                 Debug.Log("--------------------加载路径--------------------------" + strPath);
                 Debug.Log("--------------------tableNeedtoLoad-----------" + tableNeedtoLoad[i]);
                 Debug.Log("--------------------tableNeedtoLoad的数量----" + tableNeedtoLoad.Count);
