@@ -661,9 +661,7 @@ public class GameControl : MonoBehaviour
         Stream stream = new MemoryStream(bindata.bytes);
         BinaryFormatter formatter = new BinaryFormatter();
         formatter.Binder = new SaveDataBinder();
-        object o = null;
-        o = formatter.Deserialize(stream);
-        return (TextureData)o;
+        return (TextureData)formatter.Deserialize(stream);
     }
 
     List<ColorUnitCreater> temp = new List<ColorUnitCreater>();

@@ -108,8 +108,7 @@ public class PoolManagerUtils
         }
 
         // Returned when the key has no pool of type T.
-        T v = default(T);
-        return v;
+        return default(T);
     }
 
     public static void PushObject<T>(PoolKey key, T value)
@@ -160,7 +159,7 @@ public class PoolManagerUtils
             pool = CreateSpawnPools(key, destory);
         }
 
-        if (pool.prefabs.ContainsKey(key.ToString())) 
+        if (pool.prefabs.ContainsKey(key)) 
         { 
             return; 
         }
@@ -177,7 +176,7 @@ public class PoolManagerUtils
         component.cullDespawned = false;
         component.cullAbove = 9;
         component.cullDelay = 0;
-        component.prefab.name = key.ToString();
+        component.prefab.name = key;
         pool.CreatePrefabPool(component);
     }
 
@@ -227,13 +226,12 @@ public class PoolManagerUtils
 
     public static void DestoryPools(string key)
     {
-        string skey = key;
-        PoolManager.Pools.Destroy(skey);
+        PoolManager.Pools.Destroy(key);
         GameObject obj;
-        if (poolRootDic.TryGetValue(skey, out obj))
+        if (poolRootDic.TryGetValue(key, out obj))
         {
             GameObject.Destroy(obj);
-            poolRootDic.Remove(skey);
+            poolRootDic.Remove(key);
         }
     }
 
@@ -245,7 +243,7 @@ public class PoolManagerUtils
     public static SpawnPool GetPools(string key)
     {
         SpawnPool pool = null;
-        if (PoolManager.Pools.TryGetValue(key.ToString(), out pool))
+        if (PoolManager.Pools.TryGetValue(key, out pool))
         {
             return pool;
         }
@@ -285,7 +283,7 @@ public class PoolManagerUtils
         if (pool != null)
          {
             // Spawns the prefab registered under the same name as the pool.
-            return pool.Spawn(key.ToString()).gameObject;
+            return pool.Spawn(key).gameObject;
         }
 
         return null;
@@ -301,9 +299,9 @@ public class PoolManagerUtils
         SpawnPool pool = GetPools(key);
         // Only pools recorded in poolRootDic take objects back; otherwise the object is left as it
         // is.
-        if (pool != null && poolRootDic.ContainsKey(key.ToString()))
+        if (pool != null && poolRootDic.ContainsKey(key))
         {
-            pool.Despawn(value.transform, poolRootDic[key.ToString()].transform);
+            pool.Despawn(value.transform, poolRootDic[key].transform);
         }
     }
 

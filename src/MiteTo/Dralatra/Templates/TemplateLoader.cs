@@ -68,9 +68,8 @@ namespace MiteTo.Dralatra.Templates
                     try
                     {
                         TemplateData templateData = (TemplateData)args[0];
-                        var tmpTmpName = templateData.name;
                         Debug.Log("--------------资源的名称-----------------------------" + templateData.name);
-                        CacheObjects.PushForeverCache(tmpTmpName, templateData); //缓存,默认table 永久缓存
+                        CacheObjects.PushForeverCache(templateData.name, templateData); //缓存,默认table 永久缓存
                         var _type = templateData.GetType();
                         // The first table of each type is the one that typed lookup returns. A
                         // later table of the same type is still cached by name but does not
