@@ -55,7 +55,7 @@ public class Commit : MonoBehaviour
             if (!Player.main.unlockImage.Contains("1003020002Fenice")) { Player.main.unlockImage.Add("1003020002Fenice"); }
             if (!Player.main.unlockImage.Contains("1005020005Town")) { Player.main.unlockImage.Add("1005020005Town"); }
             if (!Player.main.unlockImage.Contains("1007010003Elsa")) { Player.main.unlockImage.Add("1007010003Elsa"); }
-            UIManager.GetPanelScript<MainPanel>().ResotreBuySuccess(1);
+            UIManager.GetPanelScript<MainPanel>().RestoreBuySuccess(1);
             HasGetReward = true;
         }
     }
@@ -104,7 +104,7 @@ public class Commit : MonoBehaviour
         if (!Player.main.unlockImage.Contains("1003020002Fenice")) { Player.main.unlockImage.Add("1003020002Fenice"); }
         if (!Player.main.unlockImage.Contains("1005020005Town")) { Player.main.unlockImage.Add("1005020005Town"); }
         if (!Player.main.unlockImage.Contains("1007010003Elsa")) { Player.main.unlockImage.Add("1007010003Elsa"); }
-        UIManager.GetPanelScript<MainPanel>().ResotreBuySuccess(1);
+        UIManager.GetPanelScript<MainPanel>().RestoreBuySuccess(1);
         TJSDK.Instance.ShowToast("恭喜您获得了所有评价图片");
         HasGetReward = true;
     }

@@ -69,7 +69,7 @@ public class GamePanel : PanelLogic
     private string Level;
     private ColorUnit wrongUnit;
     private int tick;
-    private List<PiontData> piontDatas;
+    private List<PointData> pointDatas;
     private bool canShowShareBtns;
 
     public GamePanel() : base("GamePanel")
@@ -218,20 +218,20 @@ public class GamePanel : PanelLogic
                     // Remaining uses, clamped to 0..MaxUseEaserCount for the tip sprite. With
                     // MaxUseEaserCount 1, the first click leaves 0. The second goes past the limit
                     // and offers an ad.
-                    var EraserBtnIamgeIndex = MaxUseEaserCount - HasUseEaserCount;
-                    if (EraserBtnIamgeIndex < 0)
+                    var EraserBtnImageIndex = MaxUseEaserCount - HasUseEaserCount;
+                    if (EraserBtnImageIndex < 0)
                     {
-                        EraserBtnIamgeIndex = 0;
+                        EraserBtnImageIndex = 0;
                     }
 
-                    if (EraserBtnIamgeIndex > MaxUseEaserCount)
+                    if (EraserBtnImageIndex > MaxUseEaserCount)
                     {
-                        EraserBtnIamgeIndex = MaxUseEaserCount;
+                        EraserBtnImageIndex = MaxUseEaserCount;
                     }
 
                     if (HasUseEaserCount <= MaxUseEaserCount)
                     {
-                        gameObject.FindChild<ChangeEaserTip>("EraserTip").ChangeEaserTipSprite(EraserBtnIamgeIndex);
+                        gameObject.FindChild<ChangeEaserTip>("EraserTip").ChangeEaserTipSprite(EraserBtnImageIndex);
 
                         Debug.Log("点击了擦除");
                         TJSDK.Instance.ShowToast("已经用了" + HasUseEaserCount + "次擦除机会," + MaxUseEaserCount + "次使用后观看广告可以继续获得擦除机会");
@@ -737,7 +737,7 @@ public class GamePanel : PanelLogic
         closeAniRootBtn.gameObject.SetActive(false);
         MainMenu.gameObject.SetActive(false);
         quitBtn.transform.parent.gameObject.SetActive(false);
-        piontDatas = new List<PiontData>();
+        pointDatas = new List<PointData>();
         // The history is a ';'-separated list of "x,y,colorIndex" entries. Every entry must have
         // three fields, and every index other than "-2" must be a key in colorList, or parsing
         // throws here.
@@ -749,16 +749,16 @@ public class GamePanel : PanelLogic
             // colorList.
             if (tempTemp[2].Equals("-2"))
             {
-                piontDatas.Add(new PiontData(UtilTools.IntParse(tempTemp[0], 0), UtilTools.IntParse(tempTemp[1], 0), Color.white));
+                pointDatas.Add(new PointData(UtilTools.IntParse(tempTemp[0], 0), UtilTools.IntParse(tempTemp[1], 0), Color.white));
 
             }
             else
             {
-                piontDatas.Add(new PiontData(UtilTools.IntParse(tempTemp[0], 0), UtilTools.IntParse(tempTemp[1], 0), colorList[UtilTools.IntParse(tempTemp[2], 0)]));
+                pointDatas.Add(new PointData(UtilTools.IntParse(tempTemp[0], 0), UtilTools.IntParse(tempTemp[1], 0), colorList[UtilTools.IntParse(tempTemp[2], 0)]));
             }
         }
 
-        int needShowPixel = piontDatas.Count / 200 + 1;
+        int needShowPixel = pointDatas.Count / 200 + 1;
         // Sets how many physics ticks pass between drawn pixels, so the replay speeds up with the
         // number of points. needShowPixel is count/200+1. For 1000 points: needShowPixel = 6 and
         // tickLimit = 10/6+1 = 2, so one pixel is drawn every second fixed update. Under 200
@@ -791,13 +791,13 @@ public class GamePanel : PanelLogic
     /// </summary>
     private void SetPoint()
     {
-        if (index >= piontDatas.Count)
+        if (index >= pointDatas.Count)
         {
             startDraw = false;
             CheckAndStopRec();
             return;
         }
-        PiontData data = piontDatas[index];
+        PointData data = pointDatas[index];
         _texRender.SetPixel(data.i, data.j, data.color);
         // Apply is called for every pixel so each step shows on screen at once.
         _texRender.Apply();
@@ -809,10 +809,10 @@ public class GamePanel : PanelLogic
 
     bool saved = false;
 
-    public class PiontData
+    public class PointData
     {
 
-        public PiontData(int _i, int _j, Color _color)
+        public PointData(int _i, int _j, Color _color)
         {
             i = _i;
             j = _j;

@@ -98,7 +98,7 @@ public class MainPanel : PanelLogic
     /// <summary>
     /// After any unlock or purchase.
     /// </summary>
-    public void ResotreBuySuccess(int type)
+    public void RestoreBuySuccess(int type)
     {
         Player.main.RefreshLockImage();
         InitLeftScroll(ImagesClassifyDropdown.StaticCurrentImageClassify);

@@ -50,7 +50,7 @@ public class MarkPanel : PanelLogic
         TryMark = gameObject.FindChild("TryMark");
         WeekMark = gameObject.FindChild("WeekMark");
 
-        BindButton("Restore", ResotreBuy);
+        BindButton("Restore", RestoreBuy);
 
         BindButton("CloseMarkPanel", CloseMarkPanel);
 
@@ -81,7 +81,7 @@ public class MarkPanel : PanelLogic
             {
                 panel.HideSelf();
             }
-            mainPanel.ResotreBuySuccess(1);
+            mainPanel.RestoreBuySuccess(1);
             TJGA.T0E(Player.main.unlockImage.Count, Player.main.correntImage.Count);
             PlayerPrefs.SetInt("TryMark", 1);
             Player.main.SaveConfig();      
@@ -101,7 +101,7 @@ public class MarkPanel : PanelLogic
         Debug.Log("商店界面初始化");
     }
 
-    private void ResotreBuy()
+    private void RestoreBuy()
     {
     }
 
@@ -147,7 +147,7 @@ public class MarkPanel : PanelLogic
                         {
                             panel.HideSelf();
                         }
-                        mainPanel.ResotreBuySuccess(index);
+                        mainPanel.RestoreBuySuccess(index);
                         TJAds.freeAd = false;
                         SystemText.Show("购买成功！！！");
                     }
@@ -186,7 +186,7 @@ public class MarkPanel : PanelLogic
                         {
                             panel.HideSelf();
                         }
-                        mainPanel.ResotreBuySuccess(index);
+                        mainPanel.RestoreBuySuccess(index);
                         TJAds.freeAd = false;
                         SystemText.Show("购买成功！！！");
                     }
@@ -225,7 +225,7 @@ public class MarkPanel : PanelLogic
                         {
                             panel.HideSelf();
                         }
-                        mainPanel.ResotreBuySuccess(index);
+                        mainPanel.RestoreBuySuccess(index);
                         TJAds.freeAd = false;
                     }
                     catch (Exception)

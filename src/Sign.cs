@@ -122,7 +122,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }                 
     }
 
@@ -135,7 +135,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }             
     }
 
@@ -148,7 +148,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }               
     }
 
@@ -161,7 +161,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }           
     }
 
@@ -174,7 +174,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }        
     }
 
@@ -188,7 +188,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }             
     }
 
@@ -202,7 +202,7 @@ public class Sign : MonoBehaviour
             }
             if (mainPanel != null)
             {
-                mainPanel.ResotreBuySuccess((int)Unlock_Type.Unlock_Default);
+                mainPanel.RestoreBuySuccess((int)Unlock_Type.Unlock_Default);
             }             
     }
 
