@@ -26,7 +26,7 @@ public class GuidePanel : PanelLogic
         right = gameObject.FindChild<Button>("Right");
         BindButton(close, HideSelf);
         BindButton(next, Next);
-        BindButton(left, Prefer, ButtonAniType.shake);
+        BindButton(left, Previous, ButtonAniType.shake);
         BindButton(right, Next, ButtonAniType.shake);
         close.gameObject.SetActive(false);
         // -1 means no page is shown yet, so the first Next() in OnOpen shows child 0 without
@@ -94,7 +94,7 @@ public class GuidePanel : PanelLogic
         }
     }
 
-    void Prefer()
+    void Previous()
     {
         if (currentIndex != -1)
         {
