@@ -38,7 +38,7 @@ namespace UnityEngine.UI
             // and still runs.
             if (layout != null && layout.constraint != GridLayoutGroup.Constraint.FixedColumnCount)
             {
-                LogSystem.LogError("[LoopHorizontalScrollRect] unsupported GridLayoutGroup constraint");
+                LogSystem.LogError("[LoopVerticalScrollRect] unsupported GridLayoutGroup constraint");
             }
         }
 
