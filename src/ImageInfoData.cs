@@ -14,26 +14,26 @@ public class ImageInfoData : TemplateDict<string, ImageInfo>
         for (int i = 0; i < data.Length; i++)
         {
             infos.Add(data[i]);
-            DictionaryEx<string, List<ImageInfo>> item = null;
-            if (!subTypeInfos.TryGetValue(data[i].Type, out item))
+            DictionaryEx<string, List<ImageInfo>> subTypes = null;
+            if (!subTypeInfos.TryGetValue(data[i].Type, out subTypes))
             {
                 subTypeInfos.Add(data[i].Type, new DictionaryEx<string, List<ImageInfo>>());
-                item = subTypeInfos[data[i].Type];
+                subTypes = subTypeInfos[data[i].Type];
             }
-            List<ImageInfo> temp = null;
-            if (item.TryGetValue(data[i].SubType, out temp))
+            List<ImageInfo> subTypeList = null;
+            if (subTypes.TryGetValue(data[i].SubType, out subTypeList))
             {
-                temp.Add(data[i]);
+                subTypeList.Add(data[i]);
             }
             else
             {
-                item.Add(data[i].SubType, new List<ImageInfo>());
-                item[data[i].SubType].Add(data[i]);
+                subTypes.Add(data[i].SubType, new List<ImageInfo>());
+                subTypes[data[i].SubType].Add(data[i]);
             }
-            List<ImageInfo> info;
-            if (typeInfos.TryGetValue(data[i].Type, out info))
+            List<ImageInfo> typeList;
+            if (typeInfos.TryGetValue(data[i].Type, out typeList))
             {
-                info.Add(data[i]);
+                typeList.Add(data[i]);
                 continue;
             }
             typeInfos.Add(data[i].Type, new List<ImageInfo>());
